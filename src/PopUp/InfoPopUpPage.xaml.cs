@@ -7,8 +7,6 @@ using Rg.Plugins.Popup.Pages;
 using System.Net.Http;
 using Newtonsoft.Json;
 using Modie.Models;
-using Modie.Registro;
-using Modie.Partial;
 using FFImageLoading.Forms;
 
 namespace Modie.PopUp {
