@@ -205,7 +205,7 @@ namespace Modie
             await PopupNavigation.PushAsync(new LoadingPopUpPage());
             try
             {
-                string url = String.Format($"https://api.themoviedb.org/3/movie/{id}?api_key=YOUR_TMDB_API_KEY&language=en-US\n");
+                string url = String.Format($"{Constantes.Constantes.UrlApi}movie/{id}?api_key=YOUR_TMDB_API_KEY&language=en-US\n");
                 // A 20 second timeout; when it expires the request surfaces as
                 // TaskCanceledException, handled below.
                 HttpClient client = new HttpClient{ Timeout = TimeSpan.FromMilliseconds(20000) };
@@ -280,7 +280,7 @@ namespace Modie
         {
             try
             {
-                string url = String.Format($"https://api.themoviedb.org/3/movie/{id}/credits?api_key=YOUR_TMDB_API_KEY");
+                string url = String.Format($"{Constantes.Constantes.UrlApi}movie/{id}/credits?api_key=YOUR_TMDB_API_KEY");
                 HttpClient client = new HttpClient{ Timeout = TimeSpan.FromMilliseconds(20000) };
                 HttpResponseMessage response = await client.GetAsync(url);
                 if (response.IsSuccessStatusCode)

@@ -118,7 +118,7 @@ namespace Modie
 
             try
             {
-                string url = String.Format("https://api.themoviedb.org/3/movie/{0}?api_key=YOUR_TMDB_API_KEY&language=en-US\n", id);
+                string url = String.Format(Constantes.Constantes.UrlApi + "movie/{0}?api_key=YOUR_TMDB_API_KEY&language=en-US\n", id);
                 HttpClient httpClient = new HttpClient();
                 // Twenty seconds. A timeout surfaces as TaskCanceledException, which the matching
                 // catch below reports as a connection problem.
@@ -191,7 +191,7 @@ namespace Modie
         {
             try
             {
-                string url = String.Format("https://api.themoviedb.org/3/movie/{0}/credits?api_key=YOUR_TMDB_API_KEY", id);
+                string url = String.Format(Constantes.Constantes.UrlApi + "movie/{0}/credits?api_key=YOUR_TMDB_API_KEY", id);
                 HttpClient httpClient = new HttpClient();
                 httpClient.Timeout = TimeSpan.FromMilliseconds(20000);
                 HttpResponseMessage response = await httpClient.GetAsync(url);

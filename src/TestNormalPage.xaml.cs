@@ -307,7 +307,7 @@ namespace Modie
                 {
                     // The page number and region are appended after the fixed base query. For page
                     // 3 this gives the base query followed by "&page=3&region=US".
-                    string uri = string.Format(new Uri("https://api.themoviedb.org/3/movie/top_rated?api_key=YOUR_API_KEY&language=en-US").ToString() + "&page={0}&region=US", page.ToString());
+                    string uri = string.Format(new Uri(Constantes.Constantes.UrlApi + "movie/top_rated?api_key=YOUR_API_KEY&language=en-US").ToString() + "&page={0}&region=US", page.ToString());
 
                     // Each request uses its own client with a 20-second timeout. When that limit
                     // is reached, HttpClient raises TaskCanceledException, which is handled below.
@@ -538,7 +538,7 @@ namespace Modie
             {
                 try
                 {
-                    string uri = string.Format(new Uri("https://api.themoviedb.org/3/movie/top_rated?api_key=YOUR_API_KEY&language=en-US").ToString() + "&page={0}&region=US", page.ToString());
+                    string uri = string.Format(new Uri(Constantes.Constantes.UrlApi + "movie/top_rated?api_key=YOUR_API_KEY&language=en-US").ToString() + "&page={0}&region=US", page.ToString());
 
                     HttpClient client = new HttpClient()
                     {

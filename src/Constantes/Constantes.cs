@@ -23,6 +23,10 @@ namespace Modie.Constantes
         public static Color AzulObscuro = Color.FromHex("#47adaa");
         public static int TopMovies = 100;
         /// <summary>
+        /// Base address of the film web API; every request to it is built from this.
+        /// </summary>
+        public static string UrlApi = "https://api.themoviedb.org/3/";
+        /// <summary>
         /// One shared list for the whole app; every binding to it sees additions and removals.
         /// </summary>
         public static ObservableCollection<Pelicula> lstPelis = new ObservableCollection<Pelicula>();
