@@ -206,7 +206,7 @@ namespace Modie
                         // compares against the new bottom index, so the two on-screen pictures
                         // stay distinct.
                         GIF2 = generetor.Next(0, cantidadGIF);
-                    } while ((gifInicialDOS == GIF2) || (gifInicialDOS == GIF2) || (gifSelected1 == GIF2) || (gifSelected2 == GIF2) || (gifSelected3 == GIF2) || (gifSelected4 == GIF2) || (gifSelected5 == GIF2));
+                    } while ((gifInicialUNO == GIF2) || (gifInicialDOS == GIF2) || (gifSelected1 == GIF2) || (gifSelected2 == GIF2) || (gifSelected3 == GIF2) || (gifSelected4 == GIF2) || (gifSelected5 == GIF2));
 
                     gifInicialDOS = GIF2;
                     Gif2.Source = listaGif[gifInicialDOS].gifsource;
