@@ -109,10 +109,11 @@ namespace Modie
                     this.frmNoO2.BackgroundColor = Constantes.Constantes.RojoClaro;
                     this.frmNoC2.BackgroundColor = Constantes.Constantes.RojoObscuro;
                     // Eliminar el id de la lista de Peliculas
-                    Pelicula p = this.listPeliculas.Single(r => r.id == this.idMovie);
                     // Removing the rejected movie keeps it from being drawn again while this page
-                    // lives.
-                    this.listPeliculas.Remove(p);
+                    // lives; a test taken again from this page adds pages 26 to 50 once more, so
+                    // the list may hold it twice.
+                    foreach (Pelicula p in this.listPeliculas.Where(r => r.id == this.idMovie).ToList())
+                        this.listPeliculas.Remove(p);
                     var rnd = new Random();
                     // At least one movie must remain after the removal, since Next(Count) only
                     // yields indices 0 to Count-1.
