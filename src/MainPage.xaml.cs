@@ -110,8 +110,8 @@ namespace Modie
                     this.frmNoC2.BackgroundColor = Constantes.Constantes.RojoObscuro;
                     // Eliminar el id de la lista de Peliculas
                     // Removing the rejected movie keeps it from being drawn again while this page
-                    // lives; a test taken again from this page adds pages 26 to 50 once more, so
-                    // the list may hold it twice.
+                    // lives; a quiz taken again on the same quiz page adds pages 26 to 50 to the
+                    // list once more, so it may hold the movie twice.
                     foreach (Pelicula p in this.listPeliculas.Where(r => r.id == this.idMovie).ToList())
                         this.listPeliculas.Remove(p);
                     var rnd = new Random();
