@@ -31,13 +31,7 @@ namespace Modie.Tests
             app.Do("tap lblMyMovies");
             app.Do("select 0");
 
-            Assert.Equal(film.original_title, app.Shown("lblTitulo"));
-            Assert.Equal(film.vote_average.ToString(), app.Shown("lblRaiting"));
-            Assert.Equal(film.release_date.Substring(0, 4), app.Shown("lblAno"));
-            Assert.Equal(film.runtime + " min.", app.Shown("lblHora"));
-            Assert.Equal(film.overview, app.Shown("lblDescripcion"));
-            Assert.Equal(film.cast.Take(10), app.All("lblNombreActor"));
-            Assert.DoesNotContain("-- popup", app.Screen);
+            app.AssertShowsFilm(film);
             Assert.StartsWith("== MisMovies", app.Do("tap lblAtras"));
 
             app.Do("select 0");

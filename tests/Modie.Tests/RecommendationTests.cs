@@ -52,13 +52,7 @@ namespace Modie.Tests
 
             Film film = app.ShownFilm();
             Assert.True(film.cast.Length > 10);
-            Assert.Equal(film.vote_average.ToString(), app.Shown("lblRaiting"));
-            Assert.Equal(film.release_date.Substring(0, 4), app.Shown("lblAno"));
-            Assert.Equal(film.runtime + " min.", app.Shown("lblHora"));
-            Assert.Equal(film.overview, app.Shown("lblDescripcion"));
-            Assert.Equal("https://image.tmdb.org/t/p/w500" + film.poster_path, app.Shown("imgPoster"));
-            Assert.Equal(film.cast.Take(10), app.All("lblNombreActor"));
-            Assert.DoesNotContain("-- popup", app.Screen);
+            app.AssertShowsFilm(film);
 
             Assert.StartsWith("== MenuPrincipalPage ==", app.Do("tap lblBack"));
         }

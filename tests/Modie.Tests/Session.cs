@@ -98,6 +98,22 @@ namespace Modie.Tests
             return Genres[Array.IndexOf(totals, totals.Max())].Id;
         }
 
+        /// <summary>
+        /// The film page, MainPage or MisMoviesDetail, shows the film's details and at most ten
+        /// of its cast, and the loading popup has gone.
+        /// </summary>
+        public void AssertShowsFilm(Film film)
+        {
+            Assert.Equal(film.original_title, Shown("lblTitulo"));
+            Assert.Equal(film.vote_average.ToString(), Shown("lblRaiting"));
+            Assert.Equal(film.release_date.Substring(0, 4), Shown("lblAno"));
+            Assert.Equal(film.runtime + " min.", Shown("lblHora"));
+            Assert.Equal(film.overview, Shown("lblDescripcion"));
+            Assert.Equal("https://image.tmdb.org/t/p/w500" + film.poster_path, Shown("imgPoster"));
+            Assert.Equal(film.cast.Take(10), All("lblNombreActor"));
+            Assert.DoesNotContain("-- popup", Screen);
+        }
+
         public Film ShownFilm() => Catalogue.Single(f => f.original_title == Shown("lblTitulo"));
 
         public void Dispose()
