@@ -74,6 +74,9 @@ namespace Modie
             // the pick, adds its weights, draws two new pictures and counts the round.
             tapGestureRecognizer.Tapped += async (sender, e) =>
             {
+                // After the fifth answer a tap counts for nothing while the films load.
+                if (totaldePreguntas >= 5)
+                    return;
                 if (totaldePreguntas <= 5)
                 {
                     switch (totaldePreguntas)
@@ -162,6 +165,8 @@ namespace Modie
             var tapGestureRecognizer2 = new TapGestureRecognizer();
             tapGestureRecognizer2.Tapped += async (sender, e) =>
             {
+                if (totaldePreguntas >= 5)
+                    return;
                 // Both pictures are disabled while this tap is handled and enabled again at the
                 // end, so another tap cannot change the shared counters halfway through a round.
                 Gif2.IsEnabled = false;
@@ -299,8 +304,7 @@ namespace Modie
         public async void ObtenerResultado()
         {
             await PopupNavigation.PushAsync(new LoadingPopUpPage());
-            // Each page is handled on its own, so a failure on one page does not stop the loop
-            // from requesting the next page.
+            // A failure on any page ends the loop, since it closes the quiz page.
             for (int page = 1; page <= 25; page++)
             {
                 try
@@ -483,10 +487,12 @@ namespace Modie
                     }
                     else
                     {
-                        // When the response has an error status, the user is told and the quiz
-                        // page is closed.
+                        // When the response has an error status, the user is told, the loading
+                        // popup and the quiz page are closed and no more pages are requested.
                         await DisplayAlert("Modie", "Something went wrong, please try again later.", "OK");
+                        await PopupNavigation.PopAsync(true);
                         await Navigation.PopAsync();
+                        return;
 
                     }
                 }
@@ -497,6 +503,7 @@ namespace Modie
                     // does not stay on screen over the page underneath.
                     await PopupNavigation.PopAsync(true);
                     await Navigation.PopAsync();
+                    return;
                 }
                 catch (JsonSerializationException jse)
                 {
@@ -504,6 +511,7 @@ namespace Modie
                     await PopupNavigation.PopAsync(true);
                     Console.WriteLine(jse);
                     await Navigation.PopAsync();
+                    return;
 
                 }
                 catch (TaskCanceledException tce)
@@ -511,6 +519,7 @@ namespace Modie
                     await DisplayAlert("Modie", "Couldn't connect to Server. Check your internet connection and try again later.", "OK");
                     await PopupNavigation.PopAsync(true);
                     await Navigation.PopAsync();
+                    return;
 
                 }
                 catch (Exception e)
@@ -518,6 +527,7 @@ namespace Modie
                     await DisplayAlert("Modie", "Unespected Error. Please try again later.", "OK");
                     await PopupNavigation.PopAsync(true);
                     await Navigation.PopAsync();
+                    return;
                 }
 
             }

@@ -1,5 +1,6 @@
 // Stand-in for Rg.Plugins.Popup's PopupNavigation (the library is not served here): it keeps the
 // stack of shown popups, last pushed on top; the phone draws the top one.
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Pages;
@@ -30,13 +31,11 @@ namespace Rg.Plugins.Popup.Services
             return Task.CompletedTask;
         }
 
-        /// <summary>
-        /// Closes the top popup; with none shown there is nothing to close.
-        /// </summary>
         public Task PopAsync(bool animate = true)
         {
-            if (pages.Count > 0)
-                pages.RemoveAt(pages.Count - 1);
+            if (pages.Count == 0)
+                throw new InvalidOperationException("There is no popup to close.");
+            pages.RemoveAt(pages.Count - 1);
             return Task.CompletedTask;
         }
     }

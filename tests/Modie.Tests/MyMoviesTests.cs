@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Xunit;
 
 namespace Modie.Tests
@@ -59,11 +57,7 @@ namespace Modie.Tests
         [Fact]
         public void AnApiThatCannotBeReachedSaysServerError()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int closedPort = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            using var app = new Session($"http://127.0.0.1:{closedPort}/3/");
+            using var app = new Session(Session.UnreachableApi());
             app.Save(Session.Catalogue[0].id);
             app.Do("tap lblMyMovies");
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Modie.Tests
@@ -40,6 +41,41 @@ namespace Modie.Tests
                     Assert.Empty(offered.Intersect(picked));
                 }
                 app.Do("tap lblBack");
+            }
+        }
+
+        [Fact]
+        public void TapsAfterTheFifthAnswerAreIgnoredWhileTheFilmsLoad()
+        {
+            using var app = new Session();
+            app.Do("tap lblRegularTest");
+            for (int round = 1; round < 5; round++)
+                app.Do("tap Gif");
+
+            // The fifth answer, then more taps on both pictures before the films have loaded.
+            var navigation = (NavigationPage)app.Phone.App.MainPage;
+            foreach (string name in new[] { "Gif", "Gif2", "Gif2", "Gif", "Gif" })
+            {
+                var picture = navigation.CurrentPage.FindByName<View>(name);
+                picture.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(picture);
+            }
+            Assert.StartsWith("== MainPage ==", app.Do("outside"));
+            Assert.Single(navigation.Navigation.NavigationStack.OfType<MainPage>());
+        }
+
+        [Fact]
+        public void AFilmApiThatFailsEndsTheQuizWithOneAlert()
+        {
+            foreach (var (api, message) in new[]
+            {
+                (Session.UnreachableApi(), "Server Error. We are having some trouble, please try again later."),
+                (Session.Api.Replace("/3/", "/4/"), "Something went wrong, please try again later.")
+            })
+            {
+                using var app = new Session(api);
+                Assert.Contains(message, app.Do("tap lblRegularTest"));
+                Assert.StartsWith("== MenuPrincipalPage ==", app.Do("OK"));
+                Assert.DoesNotContain("-- ", app.Screen);
             }
         }
 

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json;
 using Modie.Consola;
 using Modie.Models;
@@ -22,7 +24,19 @@ namespace Modie.Tests
     /// </summary>
     public sealed class Session : IDisposable
     {
-        static readonly string Api = Tmdb.FilmApi.Start();
+        public static readonly string Api = Tmdb.FilmApi.Start();
+
+        /// <summary>
+        /// An API base on a port of this machine where nothing listens.
+        /// </summary>
+        public static string UnreachableApi()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int closedPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return $"http://127.0.0.1:{closedPort}/3/";
+        }
 
         public static readonly List<Film> Catalogue =
             JsonSerializer.Deserialize<List<Film>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "catalogue.json")));
