@@ -114,9 +114,15 @@ namespace Modie
                     // list once more, so it may hold the movie twice.
                     foreach (Pelicula p in this.listPeliculas.Where(r => r.id == this.idMovie).ToList())
                         this.listPeliculas.Remove(p);
+                    // Next(Count) only yields indices 0 to Count-1, so with no movie left the
+                    // user is sent back to the test instead.
+                    if (this.listPeliculas.Count == 0)
+                    {
+                        await DisplayAlert("Modie", "There are no more movies to show, please take the test again.", "OK");
+                        await Application.Current.MainPage.Navigation.PopAsync();
+                        return;
+                    }
                     var rnd = new Random();
-                    // At least one movie must remain after the removal, since Next(Count) only
-                    // yields indices 0 to Count-1.
                     int rndMovie = rnd.Next(this.listPeliculas.Count);
                     // Only the id is set here; name, poster path and rating are refreshed from the
                     // detail response in ObtenerInfoMovie, so saving before that finishes stores

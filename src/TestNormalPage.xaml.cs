@@ -66,6 +66,8 @@ namespace Modie
             NavigationPage.SetBackButtonTitle(this, "Atrás");
             NavigationPage.SetHasNavigationBar(this, false);
             listaGif = ListaGifs.listaObjetoGif;
+            // The genre lists of a new quiz page start empty, so each one fetches the first batch.
+            Constantes.Constantes.lstPelis.Clear();
             // This can be null if no implementation of AdInterstitial has been registered with the
             // DependencyService.
             adInterstitial = DependencyService.Get<AdInterstitial>();
@@ -289,9 +291,9 @@ namespace Modie
             // slots are not cleared here, so picks from an earlier run still exclude those
             // pictures from being drawn again.
             totaldePreguntas = 0;
-            // Films are held in the shared Constantes.Constantes.lstPelis list. The first batch is
-            // fetched only while that list is empty, so it is not downloaded again on a later
-            // visit.
+            // Films are held in the shared Constantes.Constantes.lstPelis list, which each new quiz
+            // page empties. The first batch is fetched only while that list is empty, so it is not
+            // downloaded again when this page appears again.
             if (Constantes.Constantes.lstPelis.Count == 0)
                 ObtenerResultado();
 

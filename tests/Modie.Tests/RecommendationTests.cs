@@ -133,6 +133,28 @@ namespace Modie.Tests
         }
 
         [Fact]
+        public void ASecondQuizFromTheMenuOffersEveryFilmOfItsGenreThenTheQuizAgain()
+        {
+            using var app = new Session();
+            app.Do("tap lblRegularTest");
+            app.Pick(new Random());
+            app.Do("tap lblBack");
+            app.Do("tap lblRegularTest");
+            int genre = app.Pick(new Random());
+
+            var seen = new List<string>();
+            while (!app.Screen.Contains("-- alert") && seen.Count < Session.Catalogue.Count)
+            {
+                seen.Add(app.Shown("lblTitulo"));
+                app.Do(app.Shown("GrdNo") != null ? "tap GrdNo" : "tap GrdNo2");
+            }
+            var films = Session.Catalogue.Where(f => f.original_language == "en" && f.genre_ids.Contains(genre));
+            Assert.Equal(films.Select(f => f.original_title).OrderBy(t => t), seen.OrderBy(t => t));
+            Assert.Contains("There are no more movies to show, please take the test again.", app.Screen);
+            Assert.StartsWith("== TestNormalPage ==", app.Do("OK"));
+        }
+
+        [Fact]
         public void YesSavesTheFilmAndReturnsToTheMenu()
         {
             using var app = new Session();
