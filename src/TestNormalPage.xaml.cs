@@ -571,7 +571,9 @@ namespace Modie
                         {
                             if (peli.original_language == "en")
                             {
-                                Constantes.Constantes.lstPelis.Add(peli);
+                                // A test taken again on this page fetches these pages again.
+                                if (!Constantes.Constantes.lstPelis.Any(p => p.id == peli.id))
+                                    Constantes.Constantes.lstPelis.Add(peli);
 
                                 if (peli.genre_ids.Contains(28))
                                 {

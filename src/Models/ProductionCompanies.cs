@@ -5,7 +5,7 @@ namespace Modie.Models {
 	public class ProductionCompanies  {
 		public int id { get; set; }
 		public string logo_path { get; set; }
-		public string poster_path { get; set; }
+		public string name { get; set; }
 		public string origin_country { get; set; }
 	}
 }
