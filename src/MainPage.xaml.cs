@@ -215,7 +215,7 @@ namespace Modie
                 string url = String.Format($"{Constantes.Constantes.UrlApi}movie/{id}?api_key=YOUR_TMDB_API_KEY&language=en-US\n");
                 // A 20 second timeout; when it expires the request surfaces as
                 // TaskCanceledException, handled below.
-                HttpClient client = new HttpClient{ Timeout = TimeSpan.FromMilliseconds(20000) };
+                HttpClient client = new HttpClient{ Timeout = TimeSpan.FromMilliseconds(Constantes.Constantes.TiempoDeEspera) };
                 HttpResponseMessage response = await client.GetAsync(url);
                 if (response.IsSuccessStatusCode)
                 {
@@ -288,7 +288,7 @@ namespace Modie
             try
             {
                 string url = String.Format($"{Constantes.Constantes.UrlApi}movie/{id}/credits?api_key=YOUR_TMDB_API_KEY");
-                HttpClient client = new HttpClient{ Timeout = TimeSpan.FromMilliseconds(20000) };
+                HttpClient client = new HttpClient{ Timeout = TimeSpan.FromMilliseconds(Constantes.Constantes.TiempoDeEspera) };
                 HttpResponseMessage response = await client.GetAsync(url);
                 if (response.IsSuccessStatusCode)
                 {

@@ -122,7 +122,7 @@ namespace Modie
                 HttpClient httpClient = new HttpClient();
                 // Twenty seconds. A timeout surfaces as TaskCanceledException, which the matching
                 // catch below reports as a connection problem.
-                httpClient.Timeout = TimeSpan.FromMilliseconds(20000);
+                httpClient.Timeout = TimeSpan.FromMilliseconds(Constantes.Constantes.TiempoDeEspera);
                 HttpResponseMessage response = await httpClient.GetAsync(url);
                 if (response.IsSuccessStatusCode)
                 {
@@ -193,7 +193,7 @@ namespace Modie
             {
                 string url = String.Format(Constantes.Constantes.UrlApi + "movie/{0}/credits?api_key=YOUR_TMDB_API_KEY", id);
                 HttpClient httpClient = new HttpClient();
-                httpClient.Timeout = TimeSpan.FromMilliseconds(20000);
+                httpClient.Timeout = TimeSpan.FromMilliseconds(Constantes.Constantes.TiempoDeEspera);
                 HttpResponseMessage response = await httpClient.GetAsync(url);
                 if (response.IsSuccessStatusCode)
                 {

@@ -319,7 +319,7 @@ namespace Modie
                     // is reached, HttpClient raises TaskCanceledException, which is handled below.
                     HttpClient client = new HttpClient()
                     {
-                        Timeout = TimeSpan.FromMilliseconds(20000)
+                        Timeout = TimeSpan.FromMilliseconds(Constantes.Constantes.TiempoDeEspera)
                     };
                     var response = await client.GetAsync(uri);
                     if (response.IsSuccessStatusCode)
@@ -554,7 +554,7 @@ namespace Modie
 
                     HttpClient client = new HttpClient()
                     {
-                        Timeout = TimeSpan.FromMilliseconds(20000)
+                        Timeout = TimeSpan.FromMilliseconds(Constantes.Constantes.TiempoDeEspera)
                     };
                     var response = await client.GetAsync(uri);
                     if (response.IsSuccessStatusCode)
